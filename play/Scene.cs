@@ -59,6 +59,27 @@ public static class Scene
 		gui.TransitionText = NewText("TransitionText");
 		gui.PauseScreen = new GameObject("PauseScreen");
 		gui.PauseScreen.SetActive(false);
+		gui.ChoiceCards = new List<ChoiceCard>();
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject cardObject = new GameObject("ChoiceCard" + i);
+			cardObject.AddComponent<Animator>();
+			ChoiceCard card = cardObject.AddComponent<ChoiceCard>();
+			card.CardTitle = NewText("CardTitle");
+			card.CardImage = new GameObject("CardImage").AddComponent<Image>();
+			card.CardEffects = NewText("CardEffects");
+			card.CardDescription = NewText("CardDescription");
+			cardObject.SetActive(false);
+			gui.ChoiceCards.Add(card);
+		}
+		gui.LootItems = new List<LootInventoryItem>
+		{
+			new LootInventoryItem { ItemName = "Healing Herb", Description = "A bitter leaf that closes wounds.", HealthBonus = 30 },
+			new LootInventoryItem { ItemName = "Sharp Sword", Description = "Cuts deeper.", AttackStrengthBonus = 5 },
+			new LootInventoryItem { ItemName = "Light Boots", Description = "Run to the fight.", SpeedBonus = 0.5f },
+			new LootInventoryItem { ItemName = "Cursed Axe", Description = "Strong, and it bites back.", AttackStrengthBonus = 10, HealthBonus = -20 },
+			new LootInventoryItem { ItemName = "Heavy Armor", Description = "Hard to hurt, hard to move.", HealthBonus = 50, SpeedBonus = -0.25f },
+		};
 	}
 
 	static Character NewCharacter(GameObject gameObject, Character.CharacterTypes type, int health, int attackStrength, float speed)

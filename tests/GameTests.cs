@@ -90,6 +90,33 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AfterAVictoryAPickedCardIsAppliedAndTheNextWaveComes()
+	{
+		RunUntil(() => State == GameManager.GameStatus.Lootable);
+		Assert.Equal(4, Level.LootChoices.Count);
+		Assert.All(Level.LootChoices, card => Assert.Equal((true, card.LootItem.ItemName, ((LootInventoryItem)card.LootItem).Effects()), (card.gameObject.activeSelf, card.CardTitle.text, card.CardEffects.text)));
+		LootInventoryItem item = (LootInventoryItem)Level.LootChoices[1].LootItem;
+		CharacterStats stats = Level.Players[0].GetComponent<CharacterStats>();
+		(int, int, float) before = (stats.Health, stats.AttackStrength, stats.Speed);
+		Press("Hero2");
+		Assert.Equal((before.Item1 + item.HealthBonus, before.Item2 + item.AttackStrengthBonus, before.Item3 + item.SpeedBonus), (stats.Health, stats.AttackStrength, stats.Speed));
+		RunUntil(() => Level.Enemies.Count == 5);
+		Assert.Empty(Level.LootChoices);
+		Assert.Equal((2, 5, 10), (Game.CurrentLevel, Level.Enemies.Count, Level.Enemies.Min(enemy => enemy.GetComponent<CharacterStats>().AttackStrength)));
+	}
+
+	[Fact]
+	public void ASecondPickForTheSameVictoryChangesNothing()
+	{
+		RunUntil(() => State == GameManager.GameStatus.Lootable);
+		Press("Hero1");
+		int[] after = Healths(Level.Players);
+		Level.LootChoices[1].LootItem = new LootInventoryItem { HealthBonus = 1 };
+		Press("Hero2");
+		Assert.Equal(after, Healths(Level.Players));
+	}
+
+	[Fact]
 	public void WhenTheLastHeroDiesGameOverIsLoaded()
 	{
 		RunUntil(() => State == GameManager.GameStatus.FightInProgress);
