@@ -65,15 +65,17 @@ public class GameTests
 	[Fact]
 	public void OutsideAFightCharactersStandAndInItTheyWalkAndHit()
 	{
-		Vector3 start = Level.Players[0].transform.position;
 		RunUntil(() => Level.Enemies.Count == 5);
-		Assert.Equal(start, Level.Players[0].transform.position);
 		Character[] wave = Level.Enemies.ToArray();
+		Character[] everyone = Level.Players.Concat(wave).ToArray();
+		Vector3[] start = everyone.Select(character => character.transform.position).ToArray();
+		Run(1);
+		Assert.Equal(start, everyone.Select(character => character.transform.position));
 		RunUntil(() => Level.Enemies.Count < 5 && Healths(Level.Players).Any(health => health < 100));
+		Assert.NotEqual(start, everyone.Select(character => character.transform.position));
 		Character dead = wave.Except(Level.Enemies).First();
 		Assert.False(dead.gameObject.activeSelf);
 		Assert.True(dead.GetComponent<CharacterStats>().Health <= 0);
-		Assert.NotEqual(start, Level.Players[0].transform.position);
 	}
 
 	[Fact]
@@ -172,15 +174,16 @@ public class GameTests
 	public void APotionWaitsForItsCooldownAndNeedsOneLeft()
 	{
 		RunUntil(() => Level.Enemies.Count == 5);
-		Game.PotionsCount = 1;
+		Game.PotionsCount = 2;
 		Input.SetAxis("PotionAxis", 1);
 		Run(Game.PotionCooldownDuration / 2);
-		Assert.Equal(0, Game.PotionsCount);
-		Assert.Equal(new[] { 130, 130, 130, 130 }, Healths(Level.Players));
+		Assert.Equal((1, 130), (Game.PotionsCount, Healths(Level.Players)[0]));
 		Run(Game.PotionCooldownDuration);
-		Assert.Equal(0, Game.PotionsCount);
-		Assert.Equal(new[] { 130, 130, 130, 130 }, Healths(Level.Players));
-		Assert.True(_log.ToString().Split("[sound] Potion").Length - 1 > 1);
+		Assert.Equal((0, 160), (Game.PotionsCount, Healths(Level.Players)[0]));
+		int sounds = _log.ToString().Split("[sound] Potion").Length;
+		Run(Game.PotionCooldownDuration * 1.5f);
+		Assert.Equal((0, 160), (Game.PotionsCount, Healths(Level.Players)[0]));
+		Assert.True(_log.ToString().Split("[sound] Potion").Length > sounds);
 	}
 
 	[Fact]
