@@ -54,8 +54,9 @@ public static class Program
 		GUIManager gui = GUIManager.Instance;
 		string heroes = string.Join(", ", level.Players.Select(hero => hero.name + " " + (hero.gameObject.activeInHierarchy
 			? $"{hero.GetComponent<CharacterStats>().Health}hp {hero.GetComponent<CharacterStats>().AttackStrength}atk {hero.GetComponent<CharacterStats>().Speed:0.0}spd" : "dead")));
-		int enemies = UnityEngine.Object.FindObjectsOfType(typeof(Character)).Cast<Character>().Count(character => character.CharacterType == Character.CharacterTypes.Enemy);
-		string screen = $"== {game.Status.CurrentState} | level {game.CurrentLevel} | potions {game.PotionsCount} | {heroes} | enemies alive: {enemies}";
+		int[] enemies = UnityEngine.Object.FindObjectsOfType(typeof(Character)).Cast<Character>()
+			.Where(character => character.CharacterType == Character.CharacterTypes.Enemy).Select(enemy => enemy.GetComponent<CharacterStats>().Health).ToArray();
+		string screen = $"== {game.Status.CurrentState} | level {game.CurrentLevel} | potions {game.PotionsCount} | {heroes} | enemies alive: {enemies.Length} {string.Join(" ", enemies.Select(health => health + "hp"))}";
 		if (gui.TransitionText.text != "") screen += " | " + gui.TransitionText.text;
 		if (gui.PauseScreen.activeSelf) screen += " | PAUSED: Pause resumes, menu goes back to the menu";
 		for (int i = 0; i < level.LootChoices.Count; i++)
