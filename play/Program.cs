@@ -52,8 +52,8 @@ public static class Program
 		GameManager game = GameManager.Instance;
 		LevelManager level = LevelManager.Instance;
 		GUIManager gui = GUIManager.Instance;
-		string heroes = string.Join(", ", level.Players.Select(hero => hero.name + " " + (hero.gameObject.activeInHierarchy
-			? $"{hero.GetComponent<CharacterStats>().Health}hp {hero.GetComponent<CharacterStats>().AttackStrength}atk {hero.GetComponent<CharacterStats>().Speed:0.0}spd" : "dead")));
+		string heroes = string.Join(", ", level.Players.Select(hero => (hero.name, stats: hero.GetComponent<CharacterStats>(), alive: hero.gameObject.activeInHierarchy))
+			.Select(hero => hero.name + " " + (hero.alive ? $"{hero.stats.Health}hp {hero.stats.AttackStrength}atk {hero.stats.Speed:0.0}spd" : "dead")));
 		int[] enemies = UnityEngine.Object.FindObjectsOfType(typeof(Character)).Cast<Character>()
 			.Where(character => character.CharacterType == Character.CharacterTypes.Enemy).Select(enemy => enemy.GetComponent<CharacterStats>().Health).ToArray();
 		string screen = $"== {game.Status.CurrentState} | level {game.CurrentLevel} | potions {game.PotionsCount} | {heroes} | enemies alive: {enemies.Length} {string.Join(" ", enemies.Select(health => health + "hp"))}";

@@ -25,10 +25,10 @@ namespace MoreMountains.SmallestDungeon
 		protected virtual void Update()
 		{
 			Character character=GetComponent<Character>();
-			float speed=GetComponent<CharacterStats>().Speed;
+			CharacterStats stats=GetComponent<CharacterStats>();
 			if (GameManager.Instance.Status.CurrentState!=GameManager.GameStatus.FightInProgress)
 			{
-				character.SetMovement((ForcedTarget==Vector3.zero) ? Vector2.zero : MovementTowards(ForcedTarget, speed));
+				character.SetMovement((ForcedTarget==Vector3.zero) ? Vector2.zero : MovementTowards(ForcedTarget, stats.Speed));
 				return;
 			}
 
@@ -40,14 +40,14 @@ namespace MoreMountains.SmallestDungeon
 			}
 			if (Vector3.Distance(transform.position, target.transform.position)>AttackRange)
 			{
-				character.SetMovement(MovementTowards(target.transform.position, speed));
+				character.SetMovement(MovementTowards(target.transform.position, stats.Speed));
 				return;
 			}
 			character.SetMovement(Vector2.zero);
 			if (Time.time-_lastAttackTime>=AttackInterval)
 			{
 				_lastAttackTime=Time.time;
-				target.CharacterBehaviourComponent.TakeDamage(GetComponent<CharacterStats>().AttackStrength);
+				target.CharacterBehaviourComponent.TakeDamage(stats.AttackStrength);
 			}
 		}
 
