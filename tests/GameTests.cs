@@ -183,7 +183,8 @@ public class GameTests
 		int sounds = _log.ToString().Split("[sound] Potion").Length;
 		Run(Game.PotionCooldownDuration * 1.5f);
 		Assert.Equal((0, 160), (Game.PotionsCount, Healths(Level.Players)[0]));
-		Assert.True(_log.ToString().Split("[sound] Potion").Length > sounds);
+		// with none left the sound still plays, but once a cooldown, not every frame the axis is held
+		Assert.InRange(_log.ToString().Split("[sound] Potion").Length - sounds, 1, 2);
 	}
 
 	[Fact]

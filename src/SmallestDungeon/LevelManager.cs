@@ -82,12 +82,13 @@ namespace MoreMountains.SmallestDungeon
 			{
 				return;
 			}
+			_lastPotionTime=Time.time;
 
 			// we play the sfx
 			if (PotionSfx!=null)
 			{
-				// The sound plays whenever the cooldown has passed, even with zero potions. The
-				// cooldown timer restarts only when a potion is actually used.
+				// The sound plays whenever the cooldown has passed, even with zero potions, and the
+				// cooldown timer restarts each time it does.
 				PersistentSingleton<SoundManager>.Instance.PlaySound(PotionSfx,this.transform.position,true);
 			}
 
@@ -104,7 +105,6 @@ namespace MoreMountains.SmallestDungeon
 					}
 				}
 
-				_lastPotionTime=Time.time;
 				PersistentSingleton<GameManager>.Instance.PotionsCount--;
 				MMEventManager.TriggerEvent(new RogueEvent(RogueEvents.PotionConsumed));
 			}		
