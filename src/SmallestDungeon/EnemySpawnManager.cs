@@ -81,7 +81,7 @@ namespace MoreMountains.SmallestDungeon
 			int i=1;
 			while (i<=numberOfEnemiesToPool)
 			{
-				int levelNumber=((int)PersistentSingleton<GameManager>.Instance.CurrentLevel);
+				int levelNumber=PersistentSingleton<GameManager>.Instance.CurrentLevel;
 				// The level is capped at 9, so Random.Range picks an index from 0 to 8 (the upper
 				// bound is exclusive). EnemyList therefore needs at least min(level, 9) entries.
 				// At level 1, only index 0 can come out, so early waves contain only the first
@@ -115,14 +115,14 @@ namespace MoreMountains.SmallestDungeon
 				// Health and Speed are added onto whatever the pooled object already holds, while
 				// AttackStrength is overwritten. At level 3 that means +30 health, attack set to
 				// 15, and +1.5 speed.
-				_characterStats.Health+= ((int)PersistentSingleton<GameManager>.Instance.CurrentLevel)*10;
-				_characterStats.AttackStrength= ((int)PersistentSingleton<GameManager>.Instance.CurrentLevel)*5;
+				_characterStats.Health+= PersistentSingleton<GameManager>.Instance.CurrentLevel*10;
+				_characterStats.AttackStrength= PersistentSingleton<GameManager>.Instance.CurrentLevel*5;
 				_characterStats.Speed+= PersistentSingleton<GameManager>.Instance.CurrentLevel / 2f;
 
 				// we instantiate our spawn effect
 				if (SpawnEffect!=null)
 				{
-					GameObject spawnEffect=(GameObject)Instantiate(SpawnEffect,newCharacter.transform.position,newCharacter.transform.rotation);
+					GameObject spawnEffect=Instantiate(SpawnEffect,newCharacter.transform.position,newCharacter.transform.rotation);
 					// The effect takes this manager's scale, not the randomized scale of the
 					// enemy.
 					spawnEffect.transform.localScale=this.transform.localScale;

@@ -196,9 +196,9 @@ namespace MoreMountains.SmallestDungeon
 		public virtual Vector3 RandomPointWithinBounds()
 		{
 			// The z coordinate is always 0, and x and y are drawn within the level bounds.
-			Vector3 tx=new Vector3(Random.Range(LevelBounds.min.x , LevelBounds.max.x), Random.Range(LevelBounds.min.y , LevelBounds.max.y), 0);
-			MMDebug.DebugLogTime ("random point : "+tx);
-			return tx;
+			Vector3 randomPoint=new Vector3(Random.Range(LevelBounds.min.x , LevelBounds.max.x), Random.Range(LevelBounds.min.y , LevelBounds.max.y), 0);
+			MMDebug.DebugLogTime ("random point : "+randomPoint);
+			return randomPoint;
 		}
 		#region events
 		/// <summary>
