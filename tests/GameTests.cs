@@ -9,7 +9,7 @@ using Xunit;
 // the engine stand-in is one static world, which each test builds anew
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// One test a job, through the scene that play/ builds, then the rules the jobs rest on.
+/// One test for each thing the game does, through the scene that play/ builds, then the rules those rest on.
 public class GameTests
 {
 	readonly StringWriter _log = new StringWriter();

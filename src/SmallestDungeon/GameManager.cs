@@ -32,7 +32,7 @@ namespace MoreMountains.SmallestDungeon
 		public bool LootChosen{ get; set;}
 		protected float _savedTimeScale;
 		/// the camera shaker on the main camera
-		protected CameraShaker _camera;
+		protected CameraShaker _cameraShaker;
 
 		/// <summary>
 		/// On Start, we initialize the game manager.
@@ -49,7 +49,7 @@ namespace MoreMountains.SmallestDungeon
 			// EnemiesSpawned, Fight, and so on. Because this object receives its own event, it
 			// must already be listening (OnEnable runs before Start).
 			MMEventManager.TriggerEvent(new RogueEvent(RogueEvents.PreFight));  
-			_camera=Camera.main.GetComponent<CameraShaker>();
+			_cameraShaker=Camera.main.GetComponent<CameraShaker>();
 		}
 
 		protected virtual IEnumerator PreFight()
@@ -239,7 +239,7 @@ namespace MoreMountains.SmallestDungeon
 		/// <param name="magnitude">Shake intensity.</param>
 		public virtual void CameraShake(float duration,float magnitude)
 		{
-			StartCoroutine(_camera.Shake(duration,magnitude));
+			StartCoroutine(_cameraShaker.Shake(duration,magnitude));
 		}
 
 		/// <summary>

@@ -95,13 +95,13 @@ namespace MoreMountains.SmallestDungeon
 			if (PersistentSingleton<GameManager>.Instance.PotionsCount > 0)
 			{
 				// potion effect on characters
-				foreach (Character Character in Players)
+				foreach (Character player in Players)
 				{
 					// Only living (active) heroes get the potion effect, but one potion is spent
 					// per use no matter how many are alive.
-					if (Character.gameObject.activeInHierarchy)
+					if (player.gameObject.activeInHierarchy)
 					{
-						Character.CharacterBehaviourComponent.ConsumePotion();
+						player.CharacterBehaviourComponent.ConsumePotion();
 					}
 				}
 
